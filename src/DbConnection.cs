@@ -41,6 +41,9 @@ namespace Solvinor.Data.Pervasive
 		// pervasive db connection
 		private PsqlConnection _connection;
 
+		// provider errors of the last failed Open
+		private PsqlErrorCollection _errors = new PsqlErrorCollection();
+
 		////////////////////////////////////////////////////////
 		// constructors/finalizers
 
@@ -82,6 +85,12 @@ namespace Solvinor.Data.Pervasive
 			}
 			catch (Exception e)
 			{
+				// keep the provider errors for GetLastError
+				if (e is PsqlException)
+				{
+					_errors = ((PsqlException)e).Errors;
+				}
+
 				// Rethrowing with throw (e) resets the stack trace; failures still reach the
 				// caller as exceptions rather than a nonzero return.
 				throw (e);
@@ -131,10 +140,9 @@ namespace Solvinor.Data.Pervasive
 		public string GetLastError()
 		{
 			StringBuilder sb = new StringBuilder();
-			// The collection is constructed fresh here rather than taken from a failed call, so
-			// the result depends only on what the new instance holds; each message is followed by
-			// two newlines.
-			PsqlErrorCollection errs = new PsqlErrorCollection();
+			// The errors are those of the last failed Open; each message is followed by two
+			// newlines.
+			PsqlErrorCollection errs = _errors;
 			foreach(PsqlError err in errs)
 			{
 				sb.Append(err.Message + System.Environment.NewLine + System.Environment.NewLine);

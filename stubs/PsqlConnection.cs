@@ -42,8 +42,16 @@ namespace Pervasive.Data.SqlClient
 
 		public void Open()
 		{
-			// open the sqlite file
-			_connection.Open();
+			try
+			{
+				// open the sqlite file
+				_connection.Open();
+			}
+			catch (SqliteException e)
+			{
+				// hand on sqlite's error as the provider's
+				throw new PsqlException(e);
+			}
 		}
 
 		public void Close()

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Microsoft.Data.Sqlite;
 
 namespace Pervasive.Data.SqlClient
 {
@@ -22,6 +23,46 @@ namespace Pervasive.Data.SqlClient
 		public IEnumerator GetEnumerator()
 		{
 			return _errors.GetEnumerator();
+		}
+
+		////////////////////////////////////////////////////////
+		// instance methods (internal)
+
+		internal void Add(PsqlError error)
+		{
+			_errors.Add(error);
+		}
+	}
+
+	/// <summary>
+	/// Thrown by a failed provider call, with its errors.
+	/// </summary>
+	public class PsqlException : Exception
+	{
+		////////////////////////////////////////////////////////
+		// instance fields
+
+		// errors of the failed call
+		private PsqlErrorCollection _errors = new PsqlErrorCollection();
+
+		////////////////////////////////////////////////////////
+		// constructors/finalizers
+
+		internal PsqlException(SqliteException e) : base(e.Message, e)
+		{
+			// sqlite's one error
+			_errors.Add(new PsqlError(e.Message));
+		}
+
+		////////////////////////////////////////////////////////
+		// properties (public)
+
+		public PsqlErrorCollection Errors
+		{
+			get
+			{
+				return _errors;
+			}
 		}
 	}
 

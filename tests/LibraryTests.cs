@@ -40,15 +40,22 @@ namespace Solvinor.Data.Pervasive.Tests
 		// connect
 
 		[Fact]
-		public void OpenAndCloseReturnZeroAndOpenInAMissingFolderThrows()
+		public void OpenAndCloseReturnZero()
 		{
 			Assert.Equal(0, _connection.Open());
 			Assert.Equal(0, _connection.Close());
+		}
+
+		[Fact]
+		public void OpenInAMissingFolderThrowsAndLeavesItsErrorForGetLastError()
+		{
+			Assert.Equal("", _connection.GetLastError());
 
 			// a file in a folder that does not exist
-			DbConnection missing = new DbConnection();
-			missing.ConnectionString = "Data Source=" + Path.Combine(_folder, "none", "test.db");
-			Assert.ThrowsAny<Exception>(delegate { missing.Open(); });
+			_connection.ConnectionString = "Data Source=" + Path.Combine(_folder, "none", "test.db");
+			Exception e = Assert.ThrowsAny<Exception>(delegate { _connection.Open(); });
+			Assert.Contains("unable to open database file", e.Message);
+			Assert.Equal(e.Message + Environment.NewLine + Environment.NewLine, _connection.GetLastError());
 		}
 
 		////////////////////////////////////////////////////////
