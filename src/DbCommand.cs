@@ -172,12 +172,11 @@ namespace Solvinor.Data.Pervasive
 				&& _command.CommandText.IndexOf(':') > 0)
 			{
 				// Each ":name" marker becomes "?", so "WHERE id = :id AND x = :x" becomes "WHERE
-				// id = ? AND x = ?". A colon at index 0 is not checked by the guard above, and any
-				// colon followed by word characters, including one inside a string literal, is
-				// replaced.
-				Regex oRegEx = new Regex(@":\w+");
+				// id = ? AND x = ?". A colon at index 0 is not checked by the guard above; string
+				// literals are matched whole and kept as they are.
+				Regex oRegEx = new Regex(@"'[^']*'|:\w+");
 				String strQry = _command.CommandText;
-				_command.CommandText = oRegEx.Replace(strQry, "?");
+				_command.CommandText = oRegEx.Replace(strQry, delegate(Match m) { return m.Value.StartsWith("'") ? m.Value : "?"; });
 			}
 		}
 

@@ -84,12 +84,18 @@ namespace Solvinor.Data.Pervasive.Tests
 			command.QueryString = "UPDATE item SET id = id + 10";
 			Assert.Equal(2, command.ExecuteNonQuery());
 
+			// a colon in a string literal is no marker
+			command.QueryString = "UPDATE item SET name = name || ' at 12:00' WHERE id = :id";
+			command.SetParameterValue("id", 23, 4, 11);
+			Assert.Equal(1, command.ExecuteNonQuery());
+			command.ClearParameters();
+
 			// each value went to its own marker
 			command.QueryString = "SELECT id, name FROM item ORDER BY id";
 			IRecordReader reader = command.ExecuteReader();
 			Assert.True(reader.ReadNext());
 			Assert.Equal(11, reader.GetInt32(0));
-			Assert.Equal("one", reader.GetString(1));
+			Assert.Equal("one at 12:00", reader.GetString(1));
 			Assert.True(reader.ReadNext());
 			Assert.Equal(12, reader.GetInt32(0));
 			Assert.True(reader.IsNull(1));
