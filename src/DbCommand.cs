@@ -176,7 +176,11 @@ namespace Solvinor.Data.Pervasive
 				// literals are matched whole and kept as they are.
 				Regex oRegEx = new Regex(@"'[^']*'|:\w+");
 				String strQry = _command.CommandText;
-				_command.CommandText = oRegEx.Replace(strQry, delegate(Match m) { return m.Value.StartsWith("'") ? m.Value : "?"; });
+				_command.CommandText = oRegEx.Replace(strQry, delegate(Match m)
+				{
+					// a literal stays, a marker becomes "?"
+					return m.Value.StartsWith("'") ? m.Value : "?";
+				});
 			}
 		}
 
