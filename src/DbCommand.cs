@@ -137,9 +137,7 @@ namespace Solvinor.Data.Pervasive
 
 			ConvertParametersInCommandText();
 
-			int rowDelta = _command.ExecuteNonQuery();
-
-			return rowDelta;
+			return _command.ExecuteNonQuery();
 		}
 
 		/// <summary>
@@ -175,8 +173,7 @@ namespace Solvinor.Data.Pervasive
 				// id = ? AND x = ?". A colon at index 0 is not checked by the guard above; string
 				// literals are matched whole and kept as they are.
 				Regex oRegEx = new Regex(@"'[^']*'|:\w+");
-				String strQry = _command.CommandText;
-				_command.CommandText = oRegEx.Replace(strQry, delegate(Match m)
+				_command.CommandText = oRegEx.Replace(_command.CommandText, delegate(Match m)
 				{
 					// a literal stays, a marker becomes "?"
 					return m.Value.StartsWith("'") ? m.Value : "?";

@@ -142,8 +142,7 @@ namespace Solvinor.Data.Pervasive
 			StringBuilder sb = new StringBuilder();
 			// The errors are those of the last failed Open; each message is followed by two
 			// newlines.
-			PsqlErrorCollection errs = _errors;
-			foreach(PsqlError err in errs)
+			foreach(PsqlError err in _errors)
 			{
 				sb.Append(err.Message + System.Environment.NewLine + System.Environment.NewLine);
 			}
